@@ -78,7 +78,7 @@ namespace dds_dxt_mi1
                     }
 
                     // Write the output file
-                    string WD2 = WD.ToLower();
+                    string WD2 = Path.Combine(Path.GetDirectoryName(WD), Path.GetFileName(WD).ToLower());
                     WD2 = WD2.Replace(".dds", ".dxt");
 
                     Console.WriteLine("\nOutput file:\t"+WD2);
