@@ -9,19 +9,19 @@ namespace dds_dxt_mi1
         {
             Console.WriteLine("DDS to DXT1 conversion for Monkey Island 1 SE v0.1");
 
-            string WD  = @"layer0_chunk_0_0.dds";
+            string inputPath = @"layer0_chunk_0_0.dds";
 
             // drag and drop the file to this program's .exe, or specify in batch file
             if (args.Length>0)
             {
-                WD = args[0];
+                inputPath = args[0];
             }
-            Console.WriteLine("\nInput file:\t"+WD);
+            Console.WriteLine("\nInput file:\t"+inputPath);
 
             byte[] inputData = null;
             try
             {
-                inputData = System.IO.File.ReadAllBytes(WD);
+                inputData = System.IO.File.ReadAllBytes(inputPath);
             }
             catch (IOException e)
             {
@@ -78,13 +78,13 @@ namespace dds_dxt_mi1
                     }
 
                     // Write the output file
-                    string WD2 = Path.Combine(Path.GetDirectoryName(WD), Path.GetFileName(WD).ToLower());
-                    WD2 = WD2.Replace(".dds", ".dxt");
+                    string outputPath = Path.Combine(Path.GetDirectoryName(inputPath), Path.GetFileName(inputPath).ToLower());
+                    outputPath = outputPath.Replace(".dds", ".dxt");
 
-                    Console.WriteLine("\nOutput file:\t"+WD2);
+                    Console.WriteLine("\nOutput file:\t"+outputPath);
                     try
                     {
-                        System.IO.File.WriteAllBytes(WD2, outputData);
+                        System.IO.File.WriteAllBytes(outputPath, outputData);
                     }
                     catch (IOException e)
                     {
