@@ -21,7 +21,7 @@ namespace dds_dxt_mi1
             byte[] inputData = null;
             try
             {
-                inputData = System.IO.File.ReadAllBytes(inputPath);
+                inputData = File.ReadAllBytes(inputPath);
             }
             catch (IOException e)
             {
@@ -84,7 +84,7 @@ namespace dds_dxt_mi1
                     Console.WriteLine("\nOutput file:\t"+outputPath);
                     try
                     {
-                        System.IO.File.WriteAllBytes(outputPath, outputData);
+                        File.WriteAllBytes(outputPath, outputData);
                     }
                     catch (IOException e)
                     {
